@@ -241,9 +241,9 @@ namespace SupChk
 		public bool changeItemStartType(ClassItemInfo inInfo, int inStartType)
 		{
 			bool blnRet = false;
-			// inStartType indexes this array, so 0 gives auto, 1 demand, and 2 or 3 disabled; a
-			// value outside 0..3 throws and the method returns false.
-			String[] strType = {"auto", "demand", "disabled", "disabled"};
+			// inStartType indexes this array, so 0 gives auto, 1 demand, 2 disabled and 3
+			// delayed-auto; a value outside 0..3 throws and the method returns false.
+			String[] strType = {"auto", "demand", "disabled", "delayed-auto"};
 			String strCommand = null;
 			ProcessStartInfo psInfo = null;
 			Process pProcess = null;
