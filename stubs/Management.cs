@@ -2,7 +2,6 @@
 // "Win32_Service.Name='...'" object, read from the service's registry key
 // (HKLM\SYSTEM\CurrentControlSet\services\<name>). Only the members that SupChk calls.
 using System;
-using System.Collections.Generic;
 using System.ServiceProcess;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
@@ -12,7 +11,7 @@ namespace System.Management
 	public class ManagementObject
 	{
 		private string myName;
-		private Dictionary<string, object> myValues;
+		private RegistryKey myKey;
 
 		public ManagementObject(string inPath)
 		{
@@ -22,32 +21,24 @@ namespace System.Management
 
 		public void Get()
 		{
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ServiceController.SERVICES_KEY + "\\" + myName))
+			myKey = Registry.LocalMachine.OpenSubKey(ServiceController.SERVICES_KEY + "\\" + myName);
+			if (myKey == null)
 			{
-				if (key == null)
-				{
-					throw new InvalidOperationException("Not found: Win32_Service " + myName);
-				}
-				myValues = new Dictionary<string, object>();
-				foreach (string name in key.GetValueNames())
-				{
-					myValues[name] = key.GetValue(name);
-				}
+				throw new InvalidOperationException("Not found: Win32_Service " + myName);
 			}
 		}
 
 		public object this[string inName]
 		{
-			get
-			{
-				object value;
-				return myValues.TryGetValue(inName, out value) ? value : null;
-			}
+			get { return myKey.GetValue(inName); }
 		}
 
 		public void Dispose()
 		{
-			myValues = null;
+			if (myKey != null)
+			{
+				myKey.Close();
+			}
 		}
 	}
 }

@@ -54,11 +54,8 @@ namespace System.ServiceProcess
 		{
 			get
 			{
-				lock (myStatusList)
-				{
-					ServiceControllerStatus status;
-					return myStatusList.TryGetValue(ServiceName, out status) ? status : ServiceControllerStatus.Stopped;
-				}
+				ServiceControllerStatus status;
+				return myStatusList.TryGetValue(ServiceName, out status) ? status : ServiceControllerStatus.Stopped;
 			}
 		}
 
@@ -109,10 +106,7 @@ namespace System.ServiceProcess
 
 		private void setStatus(ServiceControllerStatus inStatus)
 		{
-			lock (myStatusList)
-			{
-				myStatusList[ServiceName] = inStatus;
-			}
+			myStatusList[ServiceName] = inStatus;
 		}
 	}
 }
