@@ -99,26 +99,26 @@ namespace NortaTra
 		#region Windowsフォルダ取得
 		[DllImport("kernel32", EntryPoint = "GetWindowsDirectory", CharSet = CharSet.Auto)]
 		private static extern uint GetWindowsDirectory(
-			string buffer, // 取得ディレクトリを受け取る変数のポインタ
+			StringBuilder buffer, // 取得ディレクトリを受け取る変数のポインタ
 			uint length);  // lpBufferの文字列の長さ
 		[DllImport("kernel32", EntryPoint = "GetSystemDirectory", CharSet = CharSet.Auto)]
 		private static extern uint GetSystemDirectory(
-			string buffer, // 取得ディレクトリを受け取る変数のポインタ
+			StringBuilder buffer, // 取得ディレクトリを受け取る変数のポインタ
 			uint length);  // lpBufferの文字列の長さ
 
 		public static string GetWindowsDirectory()
 		{
 			// The 260-character buffer is MAX_PATH; the API returns the number of characters
-			// written, which cuts the padding off.
-			string buffer = new string(' ', 260);
+			// written, which are the ones kept.
+			StringBuilder buffer = new StringBuilder(260);
 			uint ret = GetWindowsDirectory(buffer, 260);
-			return buffer.Substring(0, (int)ret);
+			return buffer.ToString(0, (int)ret);
 		}
 		public static string GetSystemDirectory()
 		{
-			string buffer = new string(' ', 260);
+			StringBuilder buffer = new StringBuilder(260);
 			uint ret = GetSystemDirectory(buffer, 260);
-			return buffer.Substring(0, (int)ret);
+			return buffer.ToString(0, (int)ret);
 		}
 		#endregion
 
@@ -138,7 +138,7 @@ namespace NortaTra
 			{
 				// A trailing CRLF makes the input one full record, so ReadFields returns exactly
 				// that line.
-				mStrm = new MemoryStream(Encoding.Default.GetBytes(inValue + "\r\n"));
+				mStrm = new MemoryStream(Encoding.UTF8.GetBytes(inValue + "\r\n"));
 				mStrm.Position = 0;
 				parser = new TextFieldParser(mStrm);//Microsoft.VisualBasic.dllにある名前空間
 				parser.TextFieldType = Microsoft.VisualBasic.FileIO.FieldType.Delimited;
@@ -200,9 +200,9 @@ namespace NortaTra
 						{
 							// 指定がある場合
 							inPos = strWk.IndexOf("\"", 1) - 1;
-							// inPos is the length of the text inside the first quotes; 0 or less
-							// means an empty pair or no closing quote.
-							if (inPos > 0)
+							// inPos is the length of the text inside the first quotes; 0 means an
+							// empty pair and less than 0 no closing quote.
+							if (inPos >= 0)
 							{
 								// 二つ目の"が見つかった
 								strWk = strWk.Substring(1, inPos);
@@ -365,9 +365,10 @@ namespace NortaTra
 				inPos = strWk.IndexOf("\"");
 				if( inPos == 0 )
 				{
-					// The text between the first two quotes is taken as the file name.
+					// The text between the first two quotes is taken as the file name; without a
+					// closing quote, the rest of the text is.
 					inPos = strWk.IndexOf("\"",1);
-					strWk = strWk.Substring(1,inPos-1);
+					strWk = strWk.Substring(1,(inPos > 0 ? inPos : strWk.Length)-1);
 					if (System.IO.File.Exists(strWk))
 					{
 						return strWk;
@@ -661,8 +662,9 @@ namespace NortaTra
 			StreamWriter sw = null;
 			try
 			{
-				// The command is written to a new temp file whose path is then run through cmd.
-				strTemp = System.IO.Path.GetTempFileName();
+				// The command is written to a new .bat file in the temp folder, since cmd runs a
+				// file as a batch script only by its .bat or .cmd extension.
+				strTemp = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString() + ".bat");
 				sw = System.IO.File.CreateText(strTemp);
 				sw.WriteLine(command);
 				// Flushing before the run puts the text in the file before cmd reads it.
@@ -682,6 +684,10 @@ namespace NortaTra
 					sw.Dispose();
 				}
 				sw = null;
+				if (strTemp != null)
+				{
+					File.Delete(strTemp);
+				}
 				strTemp = null;
 			}
 		}

@@ -59,7 +59,7 @@ namespace SupChk
 		private string					myDescription;		/* 説明 */
 		private ServiceController		myService;			/* サービスクラス */
 		private int						myStart;			/* サービスのスタートアップの状態 */
-		private DateTime				myTime;				/* キー更新日 */
+		private DateTime				myTime;				/* キー更新日、プロセスの開始日時 */
 		private int						myChangeFlg;
 		private int						myWow;
 
@@ -173,9 +173,9 @@ namespace SupChk
 
 			try
 			{
-				// A launcher whose display path contains "mshta" is flagged; the match is
-				// case-sensitive, so "MSHTA" is not flagged.
-				if ( -1 != myDispFileName.IndexOf( "mshta" ) ) {
+				// A launcher whose display path contains "mshta" in any case, such as "MSHTA",
+				// is flagged.
+				if ( -1 != myDispFileName.IndexOf( "mshta", StringComparison.OrdinalIgnoreCase ) ) {
 					bRet = true;
 				}
 			}

@@ -70,8 +70,22 @@ namespace SupChk
 				for (int ii = 0; ii < proclist.Length; ii++) {
 					objItem = new ClassItemInfo();
 					objItem.setType(ClassItemInfo.TYPE_PRC);
-					objItem.setName(proclist[ii].ProcessName);
+					try {
+						objItem.setName(proclist[ii].ProcessName);
+					}
+					catch (InvalidOperationException ) {
+						// 一覧の取得中に終了したプロセスは載せない
+						continue;
+					}
 					objItem.setId  (proclist[ii].Id);
+					try {
+						// The start time tells this process from a later one that is given the same
+						// id after it exits.
+						objItem.setTime(proclist[ii].StartTime);
+					}
+					catch (Exception ) {
+						// 開けないプロセスは開始日時なしのまま載せる
+					}
 					try {
 						// MainModule throws for processes this program cannot open, such as system
 						// or other-bitness processes.
@@ -132,7 +146,9 @@ namespace SupChk
 				catch (ArgumentException ) {
 					proc = null;
 				}
-				if (proc == null) {
+				// A start time other than the listed one means that the listed process has
+				// exited and another process now holds its id.
+				if (proc == null || proc.StartTime != inInfo.getTime()) {
 					blBuff = false;
 				}
 				else {

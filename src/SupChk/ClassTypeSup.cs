@@ -262,12 +262,12 @@ namespace SupChk
 							}
 						}
 					}
+					if (approvedKey != null)
+					{
+						approvedKey.Close();
+					}
+					approvedKey = null;
 				}
-				if (approvedKey != null)
-				{
-					approvedKey.Close();
-				}
-				approvedKey = null;
 
 				debugWrite("有効レジストリの一覧取得");
 				// On a 64-bit process, the WOW Run key is read as well, and its items record wow
@@ -341,7 +341,7 @@ namespace SupChk
 								{
 									approved = (byte[])approvedKey.GetValue(names[n]);
 								}
-								command = (string)runKey.GetValue(names[n]);
+								command = runKey.GetValue(names[n]) as string;
 								// Empty or non-string values are skipped, because the cast yields
 								// null for non-string data.
 								if (command != null && command.Length > 0)
@@ -433,7 +433,7 @@ namespace SupChk
 						{
 							try
 							{
-								work = Path.GetFileNameWithoutExtension(names[n]);
+								work = Path.GetFileNameWithoutExtension(command);
 							}
 							catch (Exception)
 							{
@@ -445,7 +445,8 @@ namespace SupChk
 						{
 							try
 							{
-								work = Path.GetFileName(names[n]);
+								// A file with a user suffix is named as in its startup folder.
+								work = Path.GetFileName(status != 0 ? command : names[n]);
 							}
 							catch (Exception)
 							{
@@ -472,6 +473,7 @@ namespace SupChk
 				if (runKey != null)
 				{
 					names = runKey.GetSubKeyNames();
+					runKey.Close();
 					for (int n = 0; n < names.Length; n++)
 					{
 						runKey = Registry.LocalMachine.OpenSubKey(REG_DISABLE_KEY + "\\" + names[n]);
@@ -615,6 +617,10 @@ namespace SupChk
 					{
 						try
 						{
+							if (key != null)
+							{
+								key.Close();
+							}
 							key = openRunKey(userIndex, inInfo.getWow());
 							if (isWin8)
 							{
@@ -627,6 +633,7 @@ namespace SupChk
 								// removed, so a failure in between leaves a duplicate and never
 								// loses the entry.
 								key.SetValue(inInfo.getName(), inInfo.getCommand(), RegistryValueKind.String);
+								key.Close();
 								key = Registry.LocalMachine.OpenSubKey(REG_DISABLE_KEY, true);
 								subKey = key.OpenSubKey(inInfo.getName());
 								if (subKey != null)

@@ -60,11 +60,14 @@ namespace SupChk
 				for (int i = 0; i < scServices.Length; i++)
 				{
 					debugWrite(scServices[i].ServiceName);
+					strItem = "";
+					intStart = 0;
+					intDelay = 0;
 
 					try
 					{
 						// The service's registry key holds ImagePath, Start and DelayedAutoStart;
-						// a missing key leaves the values from earlier steps in place.
+						// a missing key leaves the defaults set above.
 						rgSvc = Registry.LocalMachine.OpenSubKey(String.Format("{0}{1}",
 							"SYSTEM\\CurrentControlSet\\services\\", scServices[i].ServiceName));
 						if (rgSvc != null)

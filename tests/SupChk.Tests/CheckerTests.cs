@@ -79,7 +79,7 @@ namespace SupChk.Tests
 			setRunValue("upper-item", "/usr/bin/MSHTA.EXE a.hta");
 
 			Assert.True(find(sup, "hta-item").checkCaution());
-			Assert.False(find(sup, "upper-item").checkCaution());
+			Assert.True(find(sup, "upper-item").checkCaution());
 		}
 
 		[Fact]
@@ -87,6 +87,7 @@ namespace SupChk.Tests
 		{
 			ClassTypePrc prc = new ClassTypePrc(new CodeDebugFunc());
 			ClassItemInfo item = null;
+			ClassItemInfo stale = new ClassItemInfo();
 
 			using (Process child = Process.Start("sleep", "60")) {
 				foreach (ClassItemInfo info in prc.getItemList()) {
@@ -95,6 +96,14 @@ namespace SupChk.Tests
 					}
 				}
 				Assert.Equal("sleep", item.getName());
+
+				// 先に終了したプロセスの項目は、そのIDを後から得たプロセスを終了しない
+				stale.setName(item.getName());
+				stale.setId(item.getId());
+				stale.setTime(item.getTime().AddMinutes(-1));
+				Assert.False(prc.changeItemState(stale, ClassItemInfo.STATE_STP));
+				Assert.False(child.HasExited);
+
 				Assert.True(prc.changeItemState(item, ClassItemInfo.STATE_STP));
 				Assert.True(child.WaitForExit(10000));
 			}
@@ -148,6 +157,21 @@ namespace SupChk.Tests
 			Assert.Equal(file, CommonFunc.SplitCommand("\"" + file + "\" /a /b"));
 			Assert.Equal(@"C:\Program Files\svc.exe", CommonFunc.SplitCommand(@"C:\Program Files\svc.exe -k net"));
 			Assert.Equal("notepad /a", CommonFunc.SplitCommand("notepad /a"));
+		}
+
+		/// <summary>
+		/// make testはANSIコードページがUTF-8でない環境(LC_ALL=C)で実行する
+		/// </summary>
+		[Fact]
+		public void splitStrKeepsTextOutsideAscii()
+		{
+			Assert.Equal(new string[] { "名前", "値" }, CommonFunc.splitStr("名前,値", ","));
+		}
+
+		[Fact]
+		public void runBatchCommandRunsTheCommandAsABatch()
+		{
+			Assert.Equal(new string[] { "batch ran" }, CommonFunc.runBatchCommand("echo batch ran"));
 		}
 	}
 }
