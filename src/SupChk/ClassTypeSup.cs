@@ -365,11 +365,11 @@ namespace SupChk
 									debugWrite("key[" + names[n] + "] is null command");
 								}
 							}
-							if (approvedKey != null)
-							{
-								approvedKey.Close();
-							}
 							runKey.Close();
+						}
+						if (approvedKey != null)
+						{
+							approvedKey.Close();
 						}
 						approvedKey = null;
 						runKey = null;
@@ -720,7 +720,8 @@ namespace SupChk
 									}
 									key = Registry.LocalMachine.CreateSubKey(REG_DISABLE_KEY);
 								}
-								key.CreateSubKey(inInfo.getName());
+								key.CreateSubKey(inInfo.getName()).Close();
+								key.Close();
 								key = Registry.LocalMachine.OpenSubKey(REG_DISABLE_KEY + "\\" + inInfo.getName(), true);
 								key.SetValue("command", inInfo.getCommand(), RegistryValueKind.String);
 								key.SetValue("hkey", USER_TYPE_HKEY[userIndex], RegistryValueKind.String);
@@ -735,6 +736,10 @@ namespace SupChk
 									key.SetValue("key", REG_ENABLE_KEY_WOW, RegistryValueKind.String);
 									break;
 								}
+							}
+							if (key != null)
+							{
+								key.Close();
 							}
 							key = openRunKey(userIndex, inInfo.getWow());
 							if (isWin8)
