@@ -448,7 +448,7 @@ namespace NortaTra
 
 			// SHGetFolderPath returns 0 on success; the 256-character buffer is enough for a
 			// MAX_PATH result.
-			if (SHGetFolderPath(IntPtr.Zero, csid, IntPtr.Zero, 0, buf) == 0)
+			if (SHGetFolderPath(IntPtr.Zero, csid, IntPtr.Zero, SHGFP_TYPE_CURRENT, buf) == 0)
 			{
 				return (buf.ToString());
 			}
@@ -487,7 +487,7 @@ namespace NortaTra
 				else
 				{
 					// windowsフォルダを検索する
-					strWinPath = GetSHFolderPath(CSIDL_WINDOWS, 0);
+					strWinPath = GetSHFolderPath(CSIDL_WINDOWS, SHGFP_TYPE_CURRENT);
 					strWk = GetFullNameAddonExt(strWinPath + "\\",strSrc);
 					if (System.IO.File.Exists(strWk))
 					{
@@ -629,7 +629,7 @@ namespace NortaTra
 			/* 使用するパス格納オブジェクト */
 			buf = new StringBuilder(256);
 
-			if (SHGetFolderPath(IntPtr.Zero, csid, IntPtr.Zero, 0, buf) == 0)
+			if (SHGetFolderPath(IntPtr.Zero, csid, IntPtr.Zero, SHGFP_TYPE_CURRENT, buf) == 0)
 			{
 				return (buf.ToString());
 			}

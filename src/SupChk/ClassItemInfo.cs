@@ -36,7 +36,7 @@ namespace SupChk
 		public const int	CHANGE_DEL						= 0x03;
 		public const int	CHANGE_ADD_DIS					= 0x04;
 
-		public const int	WM_SUPCHK_CONTROL	= 0x400 + 128;
+		public const int	WM_SUPCHK_CONTROL	= NortaTra.CommonFunc.WM_USER + 128;
 
 		public const int	CONTROL_NONE		= 0;			/* コントロール通知抑制 */
 		public const int	CONTROL_EXIT		= 1;			/* 終了 */

@@ -191,7 +191,7 @@ namespace SupChk
 						}
 						break;
 					}
-					work = NortaTra.CommonFunc.getSHFolderPath(folderId, 0u);
+					work = NortaTra.CommonFunc.getSHFolderPath(folderId, NortaTra.CommonFunc.SHGFP_TYPE_CURRENT);
 					if (work != null && Directory.Exists(work))
 					{
 						names = Directory.GetFiles(work);
@@ -209,7 +209,7 @@ namespace SupChk
 									approved = (byte[])approvedKey.GetValue(Path.GetFileName(names[n]));
 								}
 								info = new ClassItemInfo();
-								info.setType(1);
+								info.setType(ClassItemInfo.TYPE_SUP);
 								try
 								{
 									work = Path.GetExtension(names[n]).ToLower();
@@ -254,7 +254,7 @@ namespace SupChk
 								// For example, 26 becomes 42.
 								if (approved != null && approved[0] == 3)
 								{
-									info.setStatus(status & ~16 | 32);
+									info.setStatus(status & ~ClassItemInfo.STATE_ENB | ClassItemInfo.STATE_DIS);
 								}
 								info.setCommand(names[n]);
 								info.setFilename(info.getCommand());
@@ -348,12 +348,12 @@ namespace SupChk
 								{
 									debugWrite("filename -> " + command);
 									info = new ClassItemInfo();
-									info.setType(1);
+									info.setType(ClassItemInfo.TYPE_SUP);
 									info.setName(names[n]);
 									info.setStatus(status);
 									if (approved != null && approved[0] == 3)
 									{
-										info.setStatus(status & ~16 | 32);
+										info.setStatus(status & ~ClassItemInfo.STATE_ENB | ClassItemInfo.STATE_DIS);
 									}
 									info.setCommand(command);
 									info.setFilename(NortaTra.CommonFunc.SplitCommand(info.getCommand()));
@@ -387,7 +387,7 @@ namespace SupChk
 					{
 						command = "";
 						info = new ClassItemInfo();
-						info.setType(1);
+						info.setType(ClassItemInfo.TYPE_SUP);
 						status = 0;
 						// Only a file ending in a known suffix gets a status and a target path.
 						// Other files keep status 0 and an empty command.
@@ -415,7 +415,7 @@ namespace SupChk
 								// Removes the suffix to rebuild the original path in the matching
 								// startup folder.
 								work = names[n].Substring(0, names[n].Length - USER_TYPE_NAME[t].Length);
-								command = NortaTra.CommonFunc.getSHFolderPath(folderId, 0u);
+								command = NortaTra.CommonFunc.getSHFolderPath(folderId, NortaTra.CommonFunc.SHGFP_TYPE_CURRENT);
 								command = command + "\\" + Path.GetFileName(work);
 								break;
 							}
@@ -496,7 +496,7 @@ namespace SupChk
 						if (command != null && command.Length > 0)
 						{
 							info = new ClassItemInfo();
-							info.setType(1);
+							info.setType(ClassItemInfo.TYPE_SUP);
 							info.setName((string)runKey.GetValue("item"));
 							info.setKeyName((string)runKey.GetValue("key"));
 							info.setStatus(status);
@@ -546,7 +546,7 @@ namespace SupChk
 			{
 				myDebugLine.Clear();
 				debugWrite("---- ClassTypeSup.changeItemState start ----");
-				if ((inInfo.getStatus() & 1) == 1)
+				if ((inInfo.getStatus() & ClassItemInfo.STATE_ALL) == ClassItemInfo.STATE_ALL)
 				{
 					debugWrite("全ユーザー");
 					folderId = CSIDL_COMMON_STARTUP;
@@ -572,14 +572,14 @@ namespace SupChk
 				}
 				switch (inState)
 				{
-				case 16:
+				case ClassItemInfo.STATE_ENB:
 					debugWrite("有効化");
-					if ((inInfo.getStatus() & 16) == 16)
+					if ((inInfo.getStatus() & ClassItemInfo.STATE_ENB) == ClassItemInfo.STATE_ENB)
 					{
 						// An item that is already enabled counts as success with no change.
 						result = true;
 					}
-					else if ((inInfo.getStatus() & 8) == 8)
+					else if ((inInfo.getStatus() & ClassItemInfo.STATE_FLD) == ClassItemInfo.STATE_FLD)
 					{
 						if (isWin8)
 						{
@@ -593,7 +593,7 @@ namespace SupChk
 							// added.
 							baseName = dest.Substring(0, dest.Length - suffix.Length);
 							source = inInfo.getFilename();
-							dest = NortaTra.CommonFunc.getSHFolderPath(folderId, 0u);
+							dest = NortaTra.CommonFunc.getSHFolderPath(folderId, NortaTra.CommonFunc.SHGFP_TYPE_CURRENT);
 							dest = dest + "\\" + baseName;
 							try
 							{
@@ -613,7 +613,7 @@ namespace SupChk
 							}
 						}
 					}
-					else if ((inInfo.getStatus() & 4) == 4)
+					else if ((inInfo.getStatus() & ClassItemInfo.STATE_REG) == ClassItemInfo.STATE_REG)
 					{
 						try
 						{
@@ -659,14 +659,14 @@ namespace SupChk
 						}
 					}
 					break;
-				case 32:
+				case ClassItemInfo.STATE_DIS:
 					debugWrite("無効化");
-					if ((inInfo.getStatus() & 32) == 32)
+					if ((inInfo.getStatus() & ClassItemInfo.STATE_DIS) == ClassItemInfo.STATE_DIS)
 					{
 						// An item that is already disabled returns at once.
 						return true;
 					}
-					if ((inInfo.getStatus() & 8) == 8)
+					if ((inInfo.getStatus() & ClassItemInfo.STATE_FLD) == ClassItemInfo.STATE_FLD)
 					{
 						if (isWin8)
 						{
@@ -700,7 +700,7 @@ namespace SupChk
 							}
 						}
 					}
-					else if ((inInfo.getStatus() & 4) == 4)
+					else if ((inInfo.getStatus() & ClassItemInfo.STATE_REG) == ClassItemInfo.STATE_REG)
 					{
 						try
 						{
@@ -771,7 +771,7 @@ namespace SupChk
 					break;
 				case 0:
 					debugWrite("削除");
-					if ((inInfo.getStatus() & 8) == 8)
+					if ((inInfo.getStatus() & ClassItemInfo.STATE_FLD) == ClassItemInfo.STATE_FLD)
 					{
 						try
 						{
@@ -786,7 +786,7 @@ namespace SupChk
 							result = false;
 						}
 					}
-					else if ((inInfo.getStatus() & 4) == 4)
+					else if ((inInfo.getStatus() & ClassItemInfo.STATE_REG) == ClassItemInfo.STATE_REG)
 					{
 						try
 						{

@@ -98,7 +98,7 @@ namespace SupChk
 
 
 					ciTmp = new ClassItemInfo();
-					ciTmp.setType(3);
+					ciTmp.setType(ClassItemInfo.TYPE_SVC);
 					ciTmp.setName(scServices[i].DisplayName);
 					ciTmp.setKeyName(scServices[i].ServiceName);
 					ciTmp.setCommand(strItem);
@@ -128,18 +128,18 @@ namespace SupChk
 					switch (intStart)
 					{
 						case 2:		// 自動
-							ciTmp.setStart(0);
+							ciTmp.setStart(ClassItemInfo.SERVICE_AUTO_START);
 							if (intDelay != 0)
 							{
 								// 自動(遅延開始)
-								ciTmp.setStart(3);
+								ciTmp.setStart(ClassItemInfo.SERVICE_DELAYED_AUTO_START);
 							}
 							break;
 						case 3:		// 手動
-							ciTmp.setStart(1);
+							ciTmp.setStart(ClassItemInfo.SERVICE_DEMAND_START);
 							break;
 						case 4:		// 無効
-							ciTmp.setStart(2);
+							ciTmp.setStart(ClassItemInfo.SERVICE_DISABLED);
 							break;
 						default:	// その他
 							break;
@@ -188,22 +188,22 @@ namespace SupChk
 				myDebugLine.Clear(); debugWrite("---- ClassTypeSvc.changeItemState start ----");
 				debugWrite(inInfo.getName());
 
-				// inState is a bit set: 256 starts, 1024 stops, 512 toggles pause and continue;
-				// when several bits are set they run in that order.
-				if ((inState & 256) == 256)
+				// inState is a bit set: STATE_RUN starts, STATE_STP stops, STATE_SLP toggles pause
+				// and continue; when several bits are set they run in that order.
+				if ((inState & ClassItemInfo.STATE_RUN) == ClassItemInfo.STATE_RUN)
 				{
 					debugWrite("Start");
 					inInfo.getService().Start();
 				}
-				if ((inState & 1024) == 1024)
+				if ((inState & ClassItemInfo.STATE_STP) == ClassItemInfo.STATE_STP)
 				{
 					debugWrite("Stop");
 					inInfo.getService().Stop();
 				}
-				if ((inState & 512) == 512)
+				if ((inState & ClassItemInfo.STATE_SLP) == ClassItemInfo.STATE_SLP)
 				{
 					// Pause is sent only when running and Continue only when paused; any other
-					// state makes the 512 bit do nothing.
+					// state makes the STATE_SLP bit do nothing.
 					if (inInfo.getService().Status == ServiceControllerStatus.Running)
 					{
 						debugWrite("Pause");

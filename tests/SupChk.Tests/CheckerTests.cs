@@ -46,7 +46,7 @@ namespace SupChk.Tests
 		public void startupItemsAreDisabledEnabledAndDeleted()
 		{
 			ClassTypeSup sup = new ClassTypeSup(new CodeDebugFunc());
-			string folder = CommonFunc.getSHFolderPath(7, 0u);
+			string folder = CommonFunc.getSHFolderPath(CommonFunc.CSIDL_STARTUP, CommonFunc.SHGFP_TYPE_CURRENT);
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "folder-item.desktop"), "");
 			setRunValue("run-item", "/bin/true --run");
