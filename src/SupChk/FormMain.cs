@@ -17,7 +17,7 @@ namespace SupChk
 		private NortaTra.CodeDebugFunc	myDebug = new NortaTra.CodeDebugFunc();
 		private InterfaceChecker		mySup;
 		private InterfaceChecker		myPrc;
-		private InterfaceChecker		mySvc;
+		private ClassTypeSvc			mySvc;
 		private TabControl				myTab = new TabControl();
 
 		public FormMain()
@@ -52,7 +52,7 @@ namespace SupChk
 			list.ContextMenuStrip.Items.Add(menu);
 			for (int ii = 0; ii < START_NAME.Length; ii++) {
 				int startType = ii;
-				addMenu(list, menu.DropDownItems, START_NAME[ii], inInfo => ((ClassTypeSvc)mySvc).changeItemStartType(inInfo, startType));
+				addMenu(list, menu.DropDownItems, START_NAME[ii], inInfo => mySvc.changeItemStartType(inInfo, startType));
 			}
 			addRefresh(list);
 		}
